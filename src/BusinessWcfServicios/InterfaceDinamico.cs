@@ -61,7 +61,7 @@ public class InterfaceDinamico
                         data = JsonConvert.DeserializeObject<CompareFacesResult>(_pin);
                     else
                         data = JsonConvert.DeserializeObject<CompareFacesResult>(JsonConvert.SerializeObject(pin));
-                    return new ServicioRostro().CompareFaces(data.Rostro1, data.Rostro2, data.Proveedor, data.ProyectoID);
+                    return JsonConvert.DeserializeObject<AjaxResponse>(Servicios.Rostros.CompareFaces(JsonConvert.SerializeObject(data)));
 
                 default:
                     // An enum value that has no case gets a message-only response instead of an

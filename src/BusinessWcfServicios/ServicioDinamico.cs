@@ -83,7 +83,7 @@ namespace BusinessWcfServicios
                                             path = row.Field<string>("AssemblyPath"),
                                             qualified = row.Field<string>("qualifiedName"),
                                             assemblyname = row.Field<string>("AssemblyName"),
-                                            initialmethod = row.Field<string>("InitialMethod")
+                                            method = row.Field<string>("InitialMethod")
                                         }).FirstOrDefault(z => z.id.ToString() == _json.id);
                             _plugin = JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonConvert.SerializeObject(plug));
                         }

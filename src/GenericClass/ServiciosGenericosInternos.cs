@@ -1,0 +1,10 @@
+namespace GenericClass
+{
+    public enum ServiciosGenericosInternos
+    {
+        FolioAutomatico,
+        ObtenerCodigoPostal,
+        ObtieneSaasSirh,
+        CompareFaces
+    }
+}
