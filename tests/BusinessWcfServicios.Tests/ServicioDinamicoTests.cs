@@ -1,0 +1,66 @@
+using BusinessWcfServicios;
+using GenericClass;
+using Newtonsoft.Json;
+using System.IO;
+using Xunit;
+
+namespace Pruebas
+{
+    public class ServicioDinamicoTests
+    {
+        private static readonly string Dll = typeof(PlugInPrueba).Assembly.Location;
+
+        private static JsonServicioGenerico Interpreta(string id, string initialmethod)
+        {
+            var json = JsonConvert.SerializeObject(new
+            {
+                id,
+                initialmethod,
+                assemblypath = Dll,
+                pin = new
+                {
+                    system = new[] { new { name = "usuario", order = 1, datatype = "string", value = "Ana" } },
+                    method = new[] { new { name = "edad", order = 2, datatype = "int", value = "30" } }
+                },
+                pout = new[] { new { name = "Saludo", order = 1 } }
+            });
+            return JsonConvert.DeserializeObject<JsonServicioGenerico>(ServicioDinamico.InterpretaJsonDinamicoString(json, 1));
+        }
+
+        [Fact]
+        public void EjecutaElMetodoIndicadoYMapeaLaRespuesta()
+        {
+            var r = Interpreta(null, "Pruebas.PlugInPrueba.Saluda");
+
+            Assert.True(r.response.success, r.response.error);
+            Assert.True(r.response.servicesuccess);
+            Assert.Equal("Saludo enviado", r.response.servicemessage);
+            Assert.Equal("Hola Ana, 30", r.pout[0].value);
+            Assert.Equal("Hola Ana, 30", r.data["Saludo"]);
+        }
+
+        [Fact]
+        public void MetodoQueNoTieneTresPartesEsUnError()
+        {
+            var r = Interpreta(null, "PlugInPrueba.Saluda");
+
+            Assert.False(r.response.success);
+            Assert.Equal("Servicio custom no especificado correctamente PlugInPrueba.Saluda", r.response.error);
+        }
+
+        [Fact]
+        public void EjecutaElPlugInRegistradoEnLaBase()
+        {
+            BaseDatos.Ejecuta("REPLACE INTO PlugInManager (IdPlugIn, AssemblyPath, AssemblyName, qualifiedName, InitialMethod) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                7, Path.GetDirectoryName(Dll), Path.GetFileName(Dll), "Pruebas.PlugInPrueba", "Saluda");
+
+            var registrado = Interpreta("7", null);
+            var desconocido = Interpreta("8", null);
+
+            Assert.True(registrado.response.success, registrado.response.error);
+            Assert.Equal("Hola Ana, 30", registrado.pout[0].value);
+            Assert.False(desconocido.response.success);
+            Assert.Equal("Id de servicio no especificado", desconocido.response.error);
+        }
+    }
+}
