@@ -77,14 +77,13 @@ namespace BusinessWcfServicios.Servicios
                                             estado = "09"
                                         };
 
-                                        fimpe.Url = ConfigurationManager.AppSettings["UrlFIMPE"];
-
-                                        if (string.IsNullOrWhiteSpace(fimpe.Url))
+                                        if (string.IsNullOrWhiteSpace(ConfigurationManager.AppSettings["UrlFIMPE"]))
                                         {
                                             responseContainer.Mensaje = "Falta la Url del Proveedor FIMPE";
                                         }
                                         else
                                         {
+                                            fimpe.Url = ConfigurationManager.AppSettings["UrlFIMPE"];
 
                                             GenericClass.LoggerManager.LogInfo("Consultando al FIMPE: " + JsonConvert.SerializeObject(fimpeRequest));
                                             string responseFIMPE = fimpe.verificaDatos(JsonConvert.SerializeObject(fimpeRequest));
