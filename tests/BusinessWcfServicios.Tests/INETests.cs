@@ -69,6 +69,36 @@ namespace Pruebas
                 "SELECT CONCAT_WS('|', IdProveedor, Respuesta, Descripcion, IdExpediente IS NULL) FROM BitacoraServicio WHERE Referencia = @p0", noExiste.Referencia));
         }
 
+        private static IneResult Fimpe(bool consentimiento)
+        {
+            var ine = Credencial("FIMPE");
+            ine.Consentimiento = consentimiento;
+            ine.Latitud = "19.4326077";
+            ine.Longitud = "-99.133208";
+            ine.CodigoPostal = "06000";
+            ine.Ciudad = "Ciudad de Mexico";
+            ine.Estado = "CDMX";
+            return ine;
+        }
+
+        [Fact]
+        public void FimpeVerificaDatosYRegistraLaBitacora()
+        {
+            var valida = ((JObject)Consulta(Fimpe(true)).ReturnedObject).ToObject<IneResult>();
+            var sinConsentimiento = ((JObject)Consulta(Fimpe(false)).ReturnedObject).ToObject<IneResult>();
+
+            Assert.True(valida.IneValido);
+            Assert.False(sinConsentimiento.IneValido);
+            Assert.Equal("1|true|Datos verificados", BaseDatos.Ejecuta(
+                "SELECT CONCAT_WS('|', IdProveedor, Respuesta, Descripcion) FROM BitacoraServicio WHERE Referencia = @p0", valida.Referencia));
+        }
+
+        [Fact]
+        public void FimpeSinUrl()
+        {
+            Configuracion.SinClave("UrlFIMPE", () => Assert.Equal("Falta la Url del Proveedor FIMPE", Consulta(Fimpe(true)).Mensaje));
+        }
+
         [Fact]
         public void ProveedorDesconocido()
         {

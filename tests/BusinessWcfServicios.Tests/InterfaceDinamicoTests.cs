@@ -34,6 +34,15 @@ namespace Pruebas
         }
 
         [Fact]
+        public void CompareFacesPasaPorRostros()
+        {
+            var r = InterfaceDinamico.CompareFaces(new CompareFacesResult { Provedor = "FacePlusPlus", Rostro1 = RostrosTests.Gris(90), Rostro2 = RostrosTests.Gris(90) });
+
+            Assert.True(r.Success, r.Mensaje);
+            Assert.Equal("100", (string)((Newtonsoft.Json.Linq.JObject)r.ReturnedObject)["Score"]);
+        }
+
+        [Fact]
         public void ObtieneSaasSirhDaElRegistro()
         {
             BaseDatos.Ejecuta("REPLACE INTO SaasSirh VALUES (@p0, @p1)", "S-01", "Nomina central");
