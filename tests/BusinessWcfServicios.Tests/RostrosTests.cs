@@ -72,6 +72,15 @@ namespace Pruebas
         }
 
         [Fact]
+        public async Task UnaUrlPropiaSinClavesNoRecibeLasDeLaConfiguracion()
+        {
+            var peticion = JsonConvert.SerializeObject(new CompareFacesResult { Provedor = "FacePlusPlus", Rostro1 = Gris(100), Rostro2 = Gris(100), ApiUrl = ConfigurationManager.AppSettings["APiUrl_FacePlusPlus"] });
+
+            Assert.Equal("MISSING_ARGUMENTS: api_key", Resultado(Rostros.CompareFaces(peticion)).DescripcionRespuesta);
+            Assert.Equal("MISSING_ARGUMENTS: api_key", JsonConvert.DeserializeObject<AjaxResponse>(await Rostros.CompararRostros(peticion)).Mensaje);
+        }
+
+        [Fact]
         public void ImagenABase64YDeRegreso()
         {
             var original = new Bitmap(4, 3);

@@ -28,8 +28,8 @@ namespace BusinessWcfServicios.Servicios
                     if (subject.Provedor == "FacePlusPlus")
                     {
                         var client = new HttpClient();
-                        var api_key = string.IsNullOrEmpty(value: subject.ApiKey) ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_KEY" : subject.ApiKey;
-                        var api_Secret = string.IsNullOrEmpty(value: subject.ApiSecret) ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_SECRET" : subject.ApiSecret;
+                        var api_key = string.IsNullOrEmpty(value: subject.ApiKey) && string.IsNullOrEmpty(value: subject.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_KEY" : subject.ApiKey;
+                        var api_Secret = string.IsNullOrEmpty(value: subject.ApiSecret) && string.IsNullOrEmpty(value: subject.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_SECRET" : subject.ApiSecret;
                         var api_Url = string.IsNullOrEmpty(value: subject.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["APiUrl_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiUrl_FacePlusPlus"] : "https://api-us.faceplusplus.com/facepp/v3/compare" : subject.ApiUrl;
 
                         var values = new StringContent(content: $"api_key={api_key}&api_secret={api_Secret}&image_base64_1={WebUtility.UrlEncode(subject.Rostro1)}&image_base64_2={WebUtility.UrlEncode(subject.Rostro2)}", encoding: Encoding.UTF8, mediaType: "application/x-www-form-urlencoded");
@@ -109,8 +109,8 @@ namespace BusinessWcfServicios.Servicios
                     if (facesRequest.Provedor == "FacePlusPlus")
                     {
                         var client = new HttpClient();
-                        var api_key = string.IsNullOrEmpty(value: facesRequest.ApiKey) ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_KEY" : facesRequest.ApiKey;
-                        var api_Secret = string.IsNullOrEmpty(value: facesRequest.ApiSecret) ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_SECRET" : facesRequest.ApiSecret;
+                        var api_key = string.IsNullOrEmpty(value: facesRequest.ApiKey) && string.IsNullOrEmpty(value: facesRequest.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["ApiKey_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_KEY" : facesRequest.ApiKey;
+                        var api_Secret = string.IsNullOrEmpty(value: facesRequest.ApiSecret) && string.IsNullOrEmpty(value: facesRequest.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiSecret_FacePlusPlus"] : "YOUR_FACEPLUSPLUS_API_SECRET" : facesRequest.ApiSecret;
                         var api_Url = string.IsNullOrEmpty(value: facesRequest.ApiUrl) ? System.Configuration.ConfigurationManager.AppSettings["APiUrl_FacePlusPlus"] != null ? System.Configuration.ConfigurationManager.AppSettings["APiUrl_FacePlusPlus"] : "https://api-us.faceplusplus.com/facepp/v3/compare" : facesRequest.ApiUrl;
 
                         var values = new StringContent(content: $"api_key={api_key}&api_secret={api_Secret}&image_base64_1={WebUtility.UrlEncode(facesRequest.Rostro1)}&image_base64_2={WebUtility.UrlEncode(facesRequest.Rostro2)}", encoding: Encoding.UTF8, mediaType: "application/x-www-form-urlencoded");
