@@ -126,6 +126,10 @@ namespace BusinessWcfServicios
             string locationPath = System.IO.Path.GetDirectoryName(Uri.UnescapeDataString(codebase.Path));
             _rutadll = absolutepath ? System.IO.Path.Combine(path, assemblyname) : System.IO.Path.Combine(locationPath, path, assemblyname.Replace("/", @"\"));
             LoggerManager.LogInfo(_rutadll);
+            if (!string.IsNullOrWhiteSpace(_json.initialmethod) && !System.IO.Path.GetFullPath(_rutadll).StartsWith(locationPath + System.IO.Path.DirectorySeparatorChar))
+            {
+                throw new Exception("La dll del servicio custom debe estar en la carpeta del servicio " + _json.assemblypath);
+            }
 
             var assembly = System.Reflection.Assembly.Load(System.IO.File.ReadAllBytes(_rutadll));
             return ExecuteMethod(assembly.GetType(qualified));

@@ -1,6 +1,7 @@
 using BusinessWcfServicios;
 using GenericClass;
 using Newtonsoft.Json;
+using System;
 using System.IO;
 using Xunit;
 
@@ -8,15 +9,15 @@ namespace Pruebas
 {
     public class ServicioDinamicoTests
     {
-        private static readonly string Dll = typeof(PlugInPrueba).Assembly.Location;
+        private static readonly string Dll = new Uri(typeof(PlugInPrueba).Assembly.CodeBase).LocalPath;
 
-        private static JsonServicioGenerico Interpreta(string id, string initialmethod)
+        private static JsonServicioGenerico Interpreta(string id, string initialmethod, string assemblypath = null)
         {
             var json = JsonConvert.SerializeObject(new
             {
                 id,
                 initialmethod,
-                assemblypath = Dll,
+                assemblypath = assemblypath ?? Dll,
                 pin = new
                 {
                     system = new[] { new { name = "usuario", order = 1, datatype = "string", value = "Ana" } },
@@ -46,6 +47,18 @@ namespace Pruebas
 
             Assert.False(r.response.success);
             Assert.Equal("Servicio custom no especificado correctamente PlugInPrueba.Saluda", r.response.error);
+        }
+
+        [Fact]
+        public void DllFueraDeLaCarpetaDelServicioEsUnError()
+        {
+            string copia = Path.Combine(Path.GetTempPath(), Path.GetFileName(Dll));
+            File.Copy(Dll, copia, true);
+
+            var r = Interpreta(null, "Pruebas.PlugInPrueba.Saluda", copia);
+
+            Assert.False(r.response.success);
+            Assert.Equal("La dll del servicio custom debe estar en la carpeta del servicio " + copia, r.response.error);
         }
 
         [Fact]
