@@ -57,6 +57,7 @@ namespace Pruebas
             Assert.Equal(", No se encontro rostro en la imagen 2", sinRostro.DescripcionRespuesta);
             Assert.Equal("No existe el proveedor", otroProveedor.RespuestaServicio);
             Assert.Equal("Falta especificar Rostro1", sinImagen.Mensaje);
+            Assert.False(sinImagen.Success);
         }
 
         [Fact]
@@ -69,6 +70,8 @@ namespace Pruebas
             Assert.Equal("Score: 100", iguales.Mensaje);
             Assert.Equal(", No se encontro rostro en la imagen foto2.png", sinRostro.Mensaje);
             Assert.Equal("No se encontro el Proveedor para consultar", otroProveedor.Mensaje);
+            Assert.True(iguales.Success);
+            Assert.False(otroProveedor.Success);
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace BusinessWcfServicios.Servicios
                                     subject.RespuestaServicio = $"Score: {responseObject.confidence.ToString()}";
                                     subject.DescripcionRespuesta = $"Score: {responseObject.confidence.ToString()}";
                                     respuesta.Mensaje = $"Score: {responseObject.confidence.ToString()}";
+                                    respuesta.Success = true;
                                 }
                                 else
                                 {
@@ -85,7 +86,6 @@ namespace BusinessWcfServicios.Servicios
                 LoggerManager.LogInfo(parametros: $"Descripcion Respuesta del Servicio: {subject.DescripcionRespuesta}");
                 LoggerManager.LogInfo(parametros: $"Respuesta del Servicio: {subject.RespuestaServicio}");
                 subject.Rostro1 = subject.Rostro2 = string.Empty;
-                respuesta.Success = true;
                 respuesta.ReturnedObject = subject;
             }
             catch (Exception ex)
@@ -132,6 +132,7 @@ namespace BusinessWcfServicios.Servicios
                                     facesRequest.Score = responseObject.confidence.ToString();
                                     facesRequest.RespuestaServicio = $"Score: {responseObject.confidence.ToString()}";
                                     facesRequest.DescripcionRespuesta = $"Score: {responseObject.confidence.ToString()}";
+                                    respuesta.Success = true;
                                 }
                                 else
                                 {
@@ -164,7 +165,6 @@ namespace BusinessWcfServicios.Servicios
                 LoggerManager.LogInfo("Descripcion Respuesta del Servicio: {0}", facesRequest.DescripcionRespuesta);
                 LoggerManager.LogInfo("Respuesta del Servicio: {0}", facesRequest.RespuestaServicio);
                 facesRequest.Rostro1 = facesRequest.Rostro2 = string.Empty;
-                respuesta.Success = true;
                 respuesta.ReturnedObject = facesRequest;
             }
             catch (Exception ex)
