@@ -89,6 +89,10 @@ namespace Syvirix.WsConsultas
             {
                 return numero;
             }
+            if (texto.Any(char.IsWhiteSpace))
+            {
+                throw new ArgumentException("Sintaxis incorrecta: EXEC no lee como un argumento la palabra sin comillas " + texto);
+            }
             return texto;
         }
     }

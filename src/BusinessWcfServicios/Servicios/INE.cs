@@ -159,9 +159,9 @@ namespace BusinessWcfServicios.Servicios
                                 responseContainer.Mensaje = "Consulta exitosa";
                                 bConsultas.ExecuteNonQuery("BitacoraServicio_int",
                                          4,
-                                         ineResult.RespuestaServicio,
+                                         "'" + EscapaSql(ineResult.RespuestaServicio) + "'",
                                          "'" + EscapaSql(JsonConvert.SerializeObject(responseContainer)) + "'",
-                                         ineResult.DescripcionRespuesta,
+                                         "'" + EscapaSql(ineResult.DescripcionRespuesta) + "'",
                                          "NULL",
                                          "NULL",
                                          "'" + EscapaSql(ineResult.Referencia) + "'",
