@@ -279,7 +279,7 @@ namespace BusinessWcfServicios
                     }
 
                     args[c] = GetFinalValue(jp.datatype, jp.value);
-                    LoggerManager.LogInfo("Llenando parametro {0}, valor: {1}", prm.Name, string.Join("", args[c].ToString().Take(100)));
+                    LoggerManager.LogInfo("Llenando parametro {0}, valor: {1}", prm.Name, string.Join("", Convert.ToString(args[c]).Take(100)));
                     c++;
                 }
                 try
@@ -409,7 +409,7 @@ namespace BusinessWcfServicios
                                 f => jsonorig.pout.Select(y => y.paramname),
                                 (f, n) => new { f, n }).Where(e => e.n.Contains(e.f)).Select(e => new { e.f, e.n }))
                             {
-                                jsonorig.pout.First(z => z.paramname == w.n).value = t[w.f].ToString();
+                                jsonorig.pout.First(z => z.paramname == w.n).value = t[w.f]?.ToString();
                             }
                         }
                         _json.data = new Dictionary<string, object>();
@@ -422,13 +422,13 @@ namespace BusinessWcfServicios
                     else if (r.ReturnedObject.GetType().Namespace != "system")
                     {
                         LoggerManager.LogInfo("se encontro clase tipo 1");
-                        PropertyInfo[] fields = r.ReturnedObject.GetType().GetProperties();
+                        PropertyInfo[] fields = r.ReturnedObject.GetType().GetProperties().Where(z => z.GetIndexParameters().Length == 0).ToArray();
                         if (jsonorig.pout.Count > 0)
                         {
                             var names = jsonorig.pout.Select(z => z.paramname);
                             foreach (PropertyInfo field in fields.Where(z => names.Contains(z.Name)))
                             {
-                                jsonorig.pout.First(z => z.paramname == field.Name).value = field.GetValue(r.ReturnedObject, null).ToString();
+                                jsonorig.pout.First(z => z.paramname == field.Name).value = field.GetValue(r.ReturnedObject, null)?.ToString();
                             }
                         }
                         if (!string.IsNullOrWhiteSpace(_json.initialmethod))
@@ -487,7 +487,7 @@ namespace BusinessWcfServicios
                 {
                     if (jsonorig.pout.Any(z => z.paramname == field.Name))
                     {
-                        jsonorig.pout.First(z => z.paramname == field.Name).value = field.GetValue(result, null).ToString();
+                        jsonorig.pout.First(z => z.paramname == field.Name).value = field.GetValue(result, null)?.ToString();
                     }
                 }
                 _json.response.servicemessage = "Consulta Exitosa";

@@ -1,4 +1,5 @@
 using GenericClass;
+using System.Collections.Generic;
 
 namespace Pruebas
 {
@@ -10,6 +11,16 @@ namespace Pruebas
         public AjaxResponse Saluda(string usuario, int edad)
         {
             return new AjaxResponse { Success = true, Mensaje = "Saludo enviado", ReturnedObject = new { Saludo = "Hola " + usuario + ", " + edad } };
+        }
+
+        public AjaxResponse SinSaludo()
+        {
+            return new AjaxResponse { Success = true, ReturnedObject = new { Saludo = (string)null } };
+        }
+
+        public AjaxResponse Lista()
+        {
+            return new AjaxResponse { Success = true, ReturnedObject = new List<string> { "uno" } };
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Pruebas
     {
         private static readonly string Dll = new Uri(typeof(PlugInPrueba).Assembly.CodeBase).LocalPath;
 
-        private static JsonServicioGenerico Interpreta(string id, string initialmethod, string assemblypath = null)
+        private static JsonServicioGenerico Interpreta(string id, string initialmethod, string assemblypath = null, string usuario = "Ana")
         {
             var json = JsonConvert.SerializeObject(new
             {
@@ -20,7 +20,7 @@ namespace Pruebas
                 assemblypath = assemblypath ?? Dll,
                 pin = new
                 {
-                    system = new[] { new { name = "usuario", order = 1, datatype = "string", value = "Ana" } },
+                    system = new[] { new { name = "usuario", order = 1, datatype = "string", value = usuario } },
                     method = new[] { new { name = "edad", order = 2, datatype = "int", value = "30" } }
                 },
                 pout = new[] { new { name = "Saludo", order = 1 } }
@@ -38,6 +38,20 @@ namespace Pruebas
             Assert.Equal("Saludo enviado", r.response.servicemessage);
             Assert.Equal("Hola Ana, 30", r.pout[0].value);
             Assert.Equal("Hola Ana, 30", r.data["Saludo"]);
+        }
+
+        [Fact]
+        public void ValorVacioPropiedadNulaYListaDelPlugIn()
+        {
+            var sinUsuario = Interpreta(null, "Pruebas.PlugInPrueba.Saluda", usuario: null);
+            var sinSaludo = Interpreta(null, "Pruebas.PlugInPrueba.SinSaludo");
+            var lista = Interpreta(null, "Pruebas.PlugInPrueba.Lista");
+
+            Assert.Equal("Hola , 30", sinUsuario.pout[0].value);
+            Assert.True(sinSaludo.response.success, sinSaludo.response.error);
+            Assert.Equal("", sinSaludo.data["Saludo"]);
+            Assert.True(lista.response.success, lista.response.error);
+            Assert.Equal(1, Convert.ToInt32(lista.data["Count"]));
         }
 
         [Fact]
