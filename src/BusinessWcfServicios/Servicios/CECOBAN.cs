@@ -43,7 +43,7 @@ namespace BusinessWcfServicios.Servicios
                     return q == SslPolicyErrors.None;
                 });
 
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             }
 
             GenericClass.AjaxResponse ajaxResponse = new GenericClass.AjaxResponse();
