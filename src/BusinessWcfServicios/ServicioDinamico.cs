@@ -262,10 +262,10 @@ namespace BusinessWcfServicios
                         var fields = Utils.GetAllFieldsNested(klazz.GetType()).ToList();
                         foreach (var f in plist)
                         {
-                            var field = fields.FirstOrDefault(z => z.Name.ToLower() == f.name);
+                            var field = fields.FirstOrDefault(z => z.Name.ToLower() == f.name?.ToLower());
                             if (field != null)
                             {
-                                fields.First(z => z.Name.ToLower() == f.name).SetValue(klazz, GetFinalValue(f.datatype, f.value));
+                                fields.First(z => z.Name.ToLower() == f.name?.ToLower()).SetValue(klazz, GetFinalValue(f.datatype, f.value));
                             }
                         }
                         args[c] = klazz;

@@ -74,7 +74,7 @@ namespace BusinessWcfServicios.Servicios
                                             longitud = ineResult.Longitud.Length > 9 ? ineResult.Longitud.Substring(0, 9) : ineResult.Longitud.PadRight(9, '0'),
                                             codigoPostal = ineResult.CodigoPostal,
                                             ciudad = ineResult.Ciudad,
-                                            estado = "09"
+                                            estado = ineResult.Estado
                                         };
 
                                         if (string.IsNullOrWhiteSpace(ConfigurationManager.AppSettings["UrlFIMPE"]))
