@@ -137,7 +137,6 @@ namespace BusinessWcfServicios
 
         private object CheckIFDataAndSendExtraParams(Type type)
         {
-            string path = _plugin["path"];
             if (type != null)
             {
                 try
@@ -317,11 +316,11 @@ namespace BusinessWcfServicios
         private void ExtraeRespuestaDll(object result)
         {
             LoggerManager.LogInfo("extrayendo respuesta");
-            bool hacho = false;
-            JsonServicioGenerico jsonorig = new JsonServicioGenerico();
+            bool hecho = false;
+            JsonServicioGenerico jsonorig;
             if (_plugin.ContainsKey("json"))
             {
-                jsonorig = JsonConvert.DeserializeObject<JsonServicioGenerico>(_plugin["json"].ToString());
+                jsonorig = JsonConvert.DeserializeObject<JsonServicioGenerico>(_plugin["json"]);
             }
             else
             {
@@ -355,11 +354,10 @@ namespace BusinessWcfServicios
                     {
                         if (jobj.Properties().Any(z => z.Name.Replace("Item", "") == jpout.order.ToString()))
                         {
-                            var enu = jpout.datatype;
                             jpout.value = ((Newtonsoft.Json.Linq.JValue)jobj.Property("Item" + jpout.order.ToString()).Value).Value.ToString();
                         }
                     }
-                    hacho = true;
+                    hecho = true;
                 }
                 else
                 {
@@ -372,11 +370,10 @@ namespace BusinessWcfServicios
                         {
                             if (lista.ContainsKey("Item" + jpout.order.ToString()))
                             {
-                                var enu = jpout.datatype;
                                 jpout.value = lista["Item" + jpout.order.ToString()]?.ToString();
                             }
                         }
-                        hacho = true;
+                        hecho = true;
                     }
                     else if (r.ReturnedObject is string ro)
                     {
@@ -385,19 +382,18 @@ namespace BusinessWcfServicios
                         {
                             LoggerManager.LogInfo("se encontro string");
                             LoggerManager.LogInfo("convirtiendo a dictionary");
-                            lista = JsonConvert.DeserializeObject<Dictionary<string, object>>(ro.ToString());
+                            lista = JsonConvert.DeserializeObject<Dictionary<string, object>>(ro);
                             foreach (var jpout in jsonorig.pout.OrderBy(z => z.order))
                             {
                                 LoggerManager.LogInfo("jpout de: " + JsonConvert.SerializeObject(jpout));
                                 if (lista.ContainsKey(jpout.paramname))
                                 {
                                     LoggerManager.LogInfo("se encontro output " + jpout.paramname);
-                                    var enu = jpout.datatype;
                                     jpout.value = (lista[jpout.paramname] == null ? "" : lista[jpout.paramname].ToString());
                                 }
                             }
                         }
-                        hacho = true;
+                        hecho = true;
                     }
                     else if (r.ReturnedObject.GetType().Name.Contains("ExpandoObject"))
                     {
@@ -417,7 +413,7 @@ namespace BusinessWcfServicios
                         {
                             _json.data.Add(o, GetFinalValue(t[o]));
                         }
-                        hacho = true;
+                        hecho = true;
                     }
                     else if (r.ReturnedObject.GetType().Namespace != "system")
                     {
@@ -439,7 +435,7 @@ namespace BusinessWcfServicios
                                 _json.data.Add(field.Name, GetFinalValueOfKlazzForService(field, r.ReturnedObject));
                             }
                         }
-                        hacho = true;
+                        hecho = true;
                     }
                     else if (result.GetType() == typeof(string))
                     {
@@ -454,7 +450,6 @@ namespace BusinessWcfServicios
                             {
                                 if (lista.ContainsKey(jpout.paramname))
                                 {
-                                    var enu = jpout.datatype;
                                     jpout.value = (lista[jpout.paramname] == null ? "" : lista[jpout.paramname].ToString());
                                 }
                             }
@@ -462,24 +457,22 @@ namespace BusinessWcfServicios
                         else
                         {
                             LoggerManager.LogInfo("se encontro puro string");
-                            string n = result.ToString();
-                            _json.response.servicemessage = n;
+                            _json.response.servicemessage = result.ToString();
                             _json.response.servicesuccess = true;
                         }
-                        hacho = true;
+                        hecho = true;
                     }
                 }
             }
             else if (result.GetType() == typeof(string))
             {
                 LoggerManager.LogInfo("se encontro string");
-                string n = result.ToString();
-                _json.response.servicemessage = n;
+                _json.response.servicemessage = result.ToString();
                 _json.response.servicesuccess = false;
-                hacho = true;
+                hecho = true;
             }
 
-            if (result != null && result.GetType().Namespace != "system" && !hacho)
+            if (result != null && result.GetType().Namespace != "system" && !hecho)
             {
                 LoggerManager.LogInfo("se encontro clase tipo 2");
                 PropertyInfo[] fields = result.GetType().GetProperties();
@@ -530,8 +523,8 @@ namespace BusinessWcfServicios
                     return integer;
                 case bool boolean:
                     return boolean;
-                case decimal boolean:
-                    return boolean;
+                case decimal number:
+                    return number;
                 default:
                     LoggerManager.LogInfo("type desconocido");
                     return val.ToString();
