@@ -38,9 +38,9 @@ namespace BusinessWcfServicios.Servicios
         {
             if(URL.ToLower().StartsWith("https"))
             {
-                ServicePointManager.ServerCertificateValidationCallback = ((e, f, n, q) =>
+                ServicePointManager.ServerCertificateValidationCallback = ((sender, certificate, chain, sslPolicyErrors) =>
                 {
-                    return q == SslPolicyErrors.None;
+                    return sslPolicyErrors == SslPolicyErrors.None;
                 });
 
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
