@@ -264,7 +264,7 @@ namespace BusinessWcfServicios
                             var field = fields.FirstOrDefault(z => z.Name.ToLower() == f.name?.ToLower());
                             if (field != null)
                             {
-                                fields.First(z => z.Name.ToLower() == f.name?.ToLower()).SetValue(klazz, GetFinalValue(f.datatype, f.value));
+                                field.SetValue(klazz, GetFinalValue(f.datatype, f.value));
                             }
                         }
                         args[c] = klazz;
